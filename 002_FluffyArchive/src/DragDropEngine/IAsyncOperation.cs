@@ -1,0 +1,21 @@
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace Fluffy.Archive.DragDropEngine
+{
+    /// <summary>
+    /// COM import of the shell's asynchronous data-object interface; the method order must match
+    /// the native vtable, so members must not be reordered or removed.
+    /// </summary>
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("3D8B0590-F691-11d2-8EA9-006097DF5BD4")]
+    internal interface IAsyncOperation
+    {
+        void SetAsyncMode([In] int fDoOpAsync);
+        void GetAsyncMode(out int pfIsOpAsync);
+        void StartOperation([In] IBindCtx pbcReserved);
+        void InOperation(out int pfInAsyncOp);
+        void EndOperation([In] int hResult, [In] IBindCtx pbcReserved, [In] uint dwEffects);
+    }
+}
