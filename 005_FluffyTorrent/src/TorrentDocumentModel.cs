@@ -50,7 +50,7 @@ namespace Fluffy.Torrent
 
 		#region Properties
 
-		public TorrentFile[] Files { get { return _torrent.Files; } }
+		public TorrentFile[] Files { get { return _torrent != null ? _torrent.Files : new TorrentFile[0]; } }
 
 		public string Name
 		{
