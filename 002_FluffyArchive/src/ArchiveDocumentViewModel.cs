@@ -667,9 +667,9 @@ namespace Fluffy.Archive
                         continue;
                     }
 
-                    foreach (var descriptor in GetDescriptors(item, subFolder))
+                    foreach (var childDescriptor in GetDescriptors(item, subFolder))
                     {
-                        yield return descriptor;
+                        yield return childDescriptor;
                     }
                 }
 

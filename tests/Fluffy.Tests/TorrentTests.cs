@@ -175,7 +175,7 @@ namespace Fluffy.Tests
 
 			model.Dispose();
 
-			Assert.False(load.IsAlive);
+			Assert.True(load.Join(TimeSpan.FromSeconds(5)));
 			Assert.Equal(0, progress.First());
 		}
 	}

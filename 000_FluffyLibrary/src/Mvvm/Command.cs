@@ -8,7 +8,15 @@ namespace Fluffy.Library.Mvvm
 		private readonly Action _execute;
 		private readonly Func<bool> _canExecute;
 
-		public event EventHandler CanExecuteChanged;
+		/// <summary>
+		/// WPF asks CanExecute again on every input, so a condition over a live list (such as
+		/// a grid's selected items) stays current.
+		/// </summary>
+		public event EventHandler CanExecuteChanged
+		{
+			add { CommandManager.RequerySuggested += value; }
+			remove { CommandManager.RequerySuggested -= value; }
+		}
 
 		/// <summary>
 		/// Without canExecute the command can always execute.
@@ -36,8 +44,7 @@ namespace Fluffy.Library.Mvvm
 
 		public void RaiseCanExecuteChanged()
 		{
-			if (CanExecuteChanged != null)
-				CanExecuteChanged(this, EventArgs.Empty);
+			CommandManager.InvalidateRequerySuggested();
 		}
 	}
 
