@@ -52,6 +52,14 @@ namespace Fluffy.FileMenuCommands
 			get { return new Command<string>(OnOpenSpecifiedDocument); }
 		}
 
+		/// <summary>
+		/// Opens a link, such as a magnet link, without adding it to the recent list.
+		/// </summary>
+		public ICommand OpenLinkCommand
+		{
+			get { return new Command<string>(_model.OpenLink); }
+		}
+
 		private void OnOpenDocument()
 		{
 			var dialog = new OpenFileDialog{CheckFileExists = true };
