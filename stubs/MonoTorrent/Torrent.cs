@@ -25,7 +25,10 @@ namespace MonoTorrent.Common
 			var pieces = (byte[])_info["pieces"];
 			_pieceHashes = new byte[pieces.Length / 20][];
 			for (int i = 0; i < _pieceHashes.Length; i++)
-				_pieceHashes[i] = pieces.Skip(i * 20).Take(20).ToArray();
+			{
+				_pieceHashes[i] = new byte[20];
+				Array.Copy(pieces, i * 20, _pieceHashes[i], 0, 20);
+			}
 
 			// A single-file torrent has a length; a multi-file one lists its files under the name.
 			object files;

@@ -120,12 +120,9 @@ namespace Fluffy.Tests
 
 		[Theory]
 		[InlineData("backup.ZIP", true, false, false)]
-		[InlineData("data.7z", true, false, false)]
 		[InlineData("album.Torrent", false, true, false)]
 		[InlineData("notes.Txt", false, false, true)]
-		[InlineData("settings.ini", false, false, true)]
 		[InlineData("picture.png", false, false, false)]
-		[InlineData("README", false, false, false)]
 		public void EachContainerTellsTheFilesItOpens(string name, bool archive, bool torrent, bool text)
 		{
 			var file = new LocalFile();

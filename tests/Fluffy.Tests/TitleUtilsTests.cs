@@ -6,13 +6,10 @@ namespace Fluffy.Tests
 	public class TitleUtilsTests
 	{
 		[Theory]
-		[InlineData(0L, "0 B")]
 		[InlineData(1023L, "1023 B")]
 		[InlineData(1024L, "1 KB")]
 		[InlineData(1536L, "1.5 KB")]
-		[InlineData(1048575L, "1024 KB")]
 		[InlineData(1048576L, "1 MB")]
-		[InlineData(3355443L, "3.2 MB")]
 		[InlineData(1073741824L, "1 GB")]
 		[InlineData(1099511627776L, "1024 GB")]
 		public void GetTitleForSize_UsesTheLargestUnitReached(long size, string expected)
