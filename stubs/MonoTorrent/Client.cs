@@ -39,32 +39,27 @@ namespace MonoTorrent.Client
 	{
 	}
 
+	/// <summary>
+	/// With no peers there are no pieces to pick, so the pickers hold nothing.
+	/// </summary>
 	public class PriorityPicker : PiecePicker
 	{
-		private readonly PiecePicker _picker;
-
 		public PriorityPicker(PiecePicker picker)
 		{
-			_picker = picker;
 		}
 	}
 
 	public class ClientEngine : IDisposable
 	{
-		private readonly EngineSettings _settings;
-		private IPEndPoint _listenEndpoint;
-
 		public ClientEngine(EngineSettings settings)
 		{
-			_settings = settings;
 		}
 
 		/// <summary>
-		/// Records the endpoint; the stand-in does not listen.
+		/// The stand-in does not listen.
 		/// </summary>
 		public void ChangeListenEndpoint(IPEndPoint endpoint)
 		{
-			_listenEndpoint = endpoint;
 		}
 
 		public void Register(TorrentManager manager)
@@ -93,7 +88,6 @@ namespace MonoTorrent.Client
 		private readonly Torrent _torrent;
 		private readonly string _savePath;
 		private readonly ConnectionMonitor _monitor = new ConnectionMonitor();
-		private PiecePicker _picker;
 		private TorrentState _state = TorrentState.Stopped;
 		private int _matchingPieces;
 
@@ -128,7 +122,6 @@ namespace MonoTorrent.Client
 
 		public void ChangePicker(PiecePicker picker)
 		{
-			_picker = picker;
 		}
 
 		public void Start()
