@@ -36,6 +36,12 @@ namespace Fluffy.Archive
 
         public bool IsFileExtensionSupported(IFile file)
         {
+            // A link's name is the link itself, and links belong to the torrent document.
+            if (file is LinkFile)
+            {
+                return false;
+            }
+
             var extension = Path.GetExtension(file.FileName);
 
             // A file with no extension gets an empty extension and matches nothing, so it is never

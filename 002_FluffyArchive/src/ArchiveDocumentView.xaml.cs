@@ -45,13 +45,17 @@ namespace Fluffy.Archive
             // Handled, so the folders around the dragged one do not start a drag of their own.
             e.Handled = true;
             if (IsDragging(e))
+            {
                 ViewModel.DragDropForFileCommand.Execute(((FrameworkElement)sender).DataContext);
+            }
         }
 
         private void OnRowMouseMove(object sender, MouseEventArgs e)
         {
             if (IsDragging(e))
+            {
                 ViewModel.DragDropCommand.Execute(ListView.SelectedItems);
+            }
         }
 
         private void OnRowMouseDoubleClick(object sender, MouseButtonEventArgs e)

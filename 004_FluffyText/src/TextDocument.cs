@@ -28,6 +28,10 @@ namespace Fluffy.Text
 
         public bool IsFileExtensionSupported(IFile file)
         {
+            // A link's name is the link itself, not a file name with an extension.
+            if (file is LinkFile)
+                return false;
+
             var fileExtension = Path.GetExtension(file.FileName);
             // Path.GetExtension keeps the dot, so the entries carry it; case is ignored, so
             // "notes.Txt" matches ".TXT".

@@ -1,5 +1,6 @@
 // Stand-in for AvalonEdit's TextEditor: a plain WPF TextBox with the members Fluffy's text part
-// calls (Text, Undo, Redo, CanUndo, CanRedo, Cut, Copy, Paste and TextChanged all come from TextBox).
+// calls (Undo, Redo, CanUndo, CanRedo, Cut, Copy, Paste and TextChanged come from TextBox; Text
+// set from code starts a new undo history, as AvalonEdit's does).
 using System.Windows.Controls;
 using System.Windows.Markup;
 
@@ -15,6 +16,18 @@ namespace ICSharpCode.AvalonEdit
 			AcceptsTab = true;
 			HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
 			VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
+		}
+
+		public new string Text
+		{
+			get { return base.Text; }
+			set
+			{
+				base.Text = value;
+				// Turning undo off clears the TextBox's undo stack.
+				IsUndoEnabled = false;
+				IsUndoEnabled = true;
+			}
 		}
 	}
 }

@@ -13,6 +13,8 @@ namespace SevenZip
 	{
 		private readonly IArchive _archive;
 		private readonly IArchiveEntry[] _entries;
+		// An entry with no stored name, as in a gzip, is named after the archive without its last extension.
+		private readonly string _unnamedEntryName;
 
 		public event EventHandler<EventArgs> FileExtractionFinished;
 
@@ -20,6 +22,7 @@ namespace SevenZip
 		{
 			_archive = ArchiveFactory.Open(archiveFullName);
 			_entries = _archive.Entries.ToArray();
+			_unnamedEntryName = Path.GetFileNameWithoutExtension(archiveFullName);
 		}
 
 		/// <summary>
@@ -32,7 +35,7 @@ namespace SevenZip
 				return _entries.Select((x, i) => new ArchiveFileInfo
 				{
 					Index = i,
-					FileName = x.Key.Replace('/', '\\').TrimEnd('\\'),
+					FileName = (x.Key ?? _unnamedEntryName).Replace('/', '\\').TrimEnd('\\'),
 					IsDirectory = x.IsDirectory,
 					Size = (ulong)x.Size,
 					LastWriteTime = x.LastModifiedTime.HasValue ? x.LastModifiedTime.Value : DateTime.MinValue

@@ -133,10 +133,22 @@ namespace Fluffy.Tests
 			Assert.Equal(text, new TextDocument().IsFileExtensionSupported(file));
 		}
 
+		[Theory]
+		[InlineData("MAGNET:?xt=urn:btih:0123456789abcdef0123456789abcdef01234567")]
+		[InlineData("magnet:?xt=urn:btih:0123456789abcdef0123456789abcdef01234567&dn=photos.zip")]
+		[InlineData("magnet:?xt=urn:btih:0123456789abcdef0123456789abcdef01234567&dn=notes.txt")]
+		public void AMagnetLinkGoesToTheTorrentDocumentOnly(string link)
+		{
+			var file = new LinkFile(link);
+
+			Assert.True(new TorrentDocument().IsFileExtensionSupported(file));
+			Assert.False(new ArchiveDocument().IsFileExtensionSupported(file));
+			Assert.False(new TextDocument().IsFileExtensionSupported(file));
+		}
+
 		[Fact]
 		public void OnlyMagnetLinksAreTorrentLinks()
 		{
-			Assert.True(new TorrentDocument().IsFileExtensionSupported(new LinkFile("MAGNET:?dn=album")));
 			Assert.False(new TorrentDocument().IsFileExtensionSupported(new LinkFile("http://example.com/album.torrent")));
 		}
 	}

@@ -1,16 +1,28 @@
 using System;
 using System.Threading;
+using Fluffy.Library.Logging;
 
 namespace Fluffy.Library.Utils
 {
 	public static class ThreadUtils
 	{
 		/// <summary>
-		/// Runs the action on a background thread, which does not keep the program open.
+		/// Runs the action on a background thread, which does not keep the program open. An
+		/// exception that ends the action is logged and shown, and the program runs on.
 		/// </summary>
 		public static void StartThread(Action action)
 		{
-			new Thread(() => action()) { IsBackground = true }.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception exception)
+				{
+					LoggerView.Log(exception);
+				}
+			}) { IsBackground = true }.Start();
 		}
 
 		/// <summary>

@@ -76,7 +76,9 @@ namespace Fluffy.Archive.DragDropEngine
         public static void DoDragDrop(DependencyObject dragSource, VirtualFileDataObject dataObject, DragDropEffects allowedEffects)
         {
             if (dataObject._startAction != null)
+            {
                 dataObject._startAction(dataObject);
+            }
             try
             {
                 DragDrop.DoDragDrop(dragSource, dataObject, allowedEffects);
@@ -84,7 +86,9 @@ namespace Fluffy.Archive.DragDropEngine
             finally
             {
                 if (!dataObject._isInOperation && dataObject._endAction != null)
+                {
                     dataObject._endAction(dataObject);
+                }
             }
         }
 
@@ -121,7 +125,9 @@ namespace Fluffy.Archive.DragDropEngine
             medium = new STGMEDIUM();
             DataEntry entry = Find(format);
             if (entry == null)
+            {
                 throw Marshal.GetExceptionForHR(DataEFormatEtc);
+            }
 
             medium.tymed = entry.Format.tymed;
             medium.unionmember = entry.GetHandle();
@@ -154,7 +160,9 @@ namespace Fluffy.Archive.DragDropEngine
         public IEnumFORMATETC EnumFormatEtc(DATADIR direction)
         {
             if (direction != DATADIR.DATADIR_GET)
+            {
                 throw new NotImplementedException();
+            }
 
             FORMATETC[] formats = _data.GroupBy(x => x.Format.cfFormat).Select(x =>
             {
@@ -203,7 +211,9 @@ namespace Fluffy.Archive.DragDropEngine
         {
             _isInOperation = true;
             if (_startAction != null)
+            {
                 _startAction(this);
+            }
         }
 
         void IAsyncOperation.InOperation(out int pfInAsyncOp)
@@ -215,7 +225,9 @@ namespace Fluffy.Archive.DragDropEngine
         {
             _isInOperation = false;
             if (_endAction != null)
+            {
                 _endAction(this);
+            }
         }
 
         #endregion
@@ -255,7 +267,9 @@ namespace Fluffy.Archive.DragDropEngine
             {
                 int read = _stream.Read(pv, 0, cb);
                 if (pcbRead != IntPtr.Zero)
+                {
                     Marshal.WriteInt32(pcbRead, read);
+                }
             }
 
             public void Stat(out STATSTG pstatstg, int grfStatFlag)
@@ -264,14 +278,27 @@ namespace Fluffy.Archive.DragDropEngine
             }
 
             /// <summary>
-            /// The stream cannot move; it only tells where it stands.
+            /// The stream cannot move; a seek to where it stands, from any origin, tells that position.
             /// </summary>
             public void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition)
             {
-                if (dlibMove != 0 || dwOrigin != (int)SeekOrigin.Current)
+                long target = dlibMove;
+                if (dwOrigin == (int)SeekOrigin.Current)
+                {
+                    target += _stream.Position;
+                }
+                else if (dwOrigin == (int)SeekOrigin.End)
+                {
+                    target += _stream.Length;
+                }
+                if (target != _stream.Position)
+                {
                     throw new NotImplementedException();
+                }
                 if (plibNewPosition != IntPtr.Zero)
+                {
                     Marshal.WriteInt64(plibNewPosition, _stream.Position);
+                }
             }
 
             public void Clone(out IStream ppstm)

@@ -35,7 +35,9 @@ namespace Fluffy.Archive.DragDropEngine
             {
                 _isReading = true;
                 if (OnFirstRead != null)
+                {
                     OnFirstRead();
+                }
             }
 
             int read = 0;
@@ -46,7 +48,9 @@ namespace Fluffy.Archive.DragDropEngine
                     _chunk = _queue.Dequeue();
                     _chunkOffset = 0;
                     if (_chunk == null)
+                    {
                         break;
+                    }
                 }
 
                 int copied = Math.Min(count - read, _chunk.Length - _chunkOffset);
@@ -57,7 +61,9 @@ namespace Fluffy.Archive.DragDropEngine
             }
 
             if (read > 0 && ProgressChanged != null)
+            {
                 ProgressChanged(read);
+            }
             return read;
         }
 
