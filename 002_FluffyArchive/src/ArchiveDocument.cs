@@ -15,7 +15,7 @@ namespace Fluffy.Archive
         /// Entries must include the leading dot, as Path.GetExtension returns it; case does not
         /// matter since matching ignores case.
         /// </summary>
-        private readonly string[] _supportedExtensions = new [] {".7z", ".XZ", ".BZIP2", ".GZIP",
+        private readonly string[] _supportedExtensions = new [] {".7z", ".XZ", ".BZIP2", ".BZ2", ".GZIP", ".GZ",
             ".TAR", ".ZIP", ".WIM", ".ARJ", ".CAB", ".CHM", ".CPIO", ".CramFS", ".DEB",
             ".DMG", ".FAT", ".HFS", ".ISO", ".LZH", ".LZMA", ".MBR", ".MSI", ".NSIS", ".NTFS", ".RAR",
             ".RPM", ".SquashFS", ".UDF", ".VHD", ".WIM", ".XAR", ".Z"};

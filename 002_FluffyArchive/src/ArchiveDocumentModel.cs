@@ -22,7 +22,7 @@ namespace Fluffy.Archive
 
             // The 7z library must be chosen and its path set before any extractor is created, or
             // SevenZipSharp cannot load it.
-            var libName = Environment.Is64BitOperatingSystem ? "7z64.dll" : "7z.dll";
+            var libName = Environment.Is64BitProcess ? "7z64.dll" : "7z.dll";
             SevenZipBase.SetLibraryPath(Path.Combine(PathUtils.AppBinaryPath, libName));
 
             using (var extr = new SevenZipExtractor(_file.FilePath))

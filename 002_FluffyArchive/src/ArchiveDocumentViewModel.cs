@@ -576,7 +576,7 @@ namespace Fluffy.Archive
 
             data.SetData(descriptors);
 
-            DoDragDropOrClipboardSetDataObject(MouseButton.Right, Application.Current.MainWindow, data, DragDropEffects.Move);
+            DoDragDropOrClipboardSetDataObject(MouseButton.Right, Application.Current.MainWindow, data, DragDropEffects.Copy);
         }
 
         private void OnOpen()

@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using SharpCompress.Archives;
+using SharpCompress.Compressors;
+using SharpCompress.Compressors.BZip2;
 
 namespace SevenZip
 {
@@ -15,14 +17,27 @@ namespace SevenZip
 		private readonly IArchiveEntry[] _entries;
 		// An entry with no stored name, as in a gzip, is named after the archive without its last extension.
 		private readonly string _unnamedEntryName;
+		// A bzip2 file is one compressed stream, which SharpCompress's archives do not open; it is
+		// listed as one unnamed entry, and its size is counted by reading it through once.
+		private readonly string _bzip2FileName;
+		private readonly long _bzip2Size;
 
 		public event EventHandler<EventArgs> FileExtractionFinished;
 
 		public SevenZipExtractor(string archiveFullName)
 		{
+			_unnamedEntryName = Path.GetFileNameWithoutExtension(archiveFullName);
+			using (var file = File.OpenRead(archiveFullName))
+			{
+				if (BZip2Stream.IsBZip2(file))
+				{
+					_bzip2FileName = archiveFullName;
+					_bzip2Size = ExtractBZip2(Stream.Null);
+					return;
+				}
+			}
 			_archive = ArchiveFactory.Open(archiveFullName);
 			_entries = _archive.Entries.ToArray();
-			_unnamedEntryName = Path.GetFileNameWithoutExtension(archiveFullName);
 		}
 
 		/// <summary>
@@ -32,6 +47,8 @@ namespace SevenZip
 		{
 			get
 			{
+				if (_bzip2FileName != null)
+					return new List<ArchiveFileInfo> { new ArchiveFileInfo { FileName = _unnamedEntryName, Size = (ulong)_bzip2Size } };
 				return _entries.Select((x, i) => new ArchiveFileInfo
 				{
 					Index = i,
@@ -45,7 +62,27 @@ namespace SevenZip
 
 		public void ExtractFile(int index, Stream stream)
 		{
-			_entries[index].WriteTo(stream);
+			if (_bzip2FileName != null)
+				ExtractBZip2(stream);
+			else
+				_entries[index].WriteTo(stream);
+		}
+
+		private long ExtractBZip2(Stream stream)
+		{
+			long size = 0;
+			var buffer = new byte[81920];
+			int read;
+			using (var file = File.OpenRead(_bzip2FileName))
+			using (var bzip2 = new BZip2Stream(file, CompressionMode.Decompress, true))
+			{
+				while ((read = bzip2.Read(buffer, 0, buffer.Length)) > 0)
+				{
+					stream.Write(buffer, 0, read);
+					size += read;
+				}
+			}
+			return size;
 		}
 
 		/// <summary>
@@ -63,7 +100,8 @@ namespace SevenZip
 
 		public void Dispose()
 		{
-			_archive.Dispose();
+			if (_archive != null)
+				_archive.Dispose();
 		}
 	}
 }

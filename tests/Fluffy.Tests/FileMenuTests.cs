@@ -120,6 +120,8 @@ namespace Fluffy.Tests
 
 		[Theory]
 		[InlineData("backup.ZIP", true, false, false)]
+		[InlineData("logs.gz", true, false, false)]
+		[InlineData("logs.bz2", true, false, false)]
 		[InlineData("album.Torrent", false, true, false)]
 		[InlineData("notes.Txt", false, false, true)]
 		[InlineData("picture.png", false, false, false)]

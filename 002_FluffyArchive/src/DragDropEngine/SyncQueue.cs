@@ -24,9 +24,12 @@ namespace Fluffy.Archive.DragDropEngine
 		public T Dequeue()
 		{
 			// Once finished and empty, this returns default(T) instead of blocking.
-			if (_isFinished && _data.Count == 0)
+			lock (_data)
 			{
-				return default(T);
+				if (_isFinished && _data.Count == 0)
+				{
+					return default(T);
+				}
 			}
 			_semaphore.WaitOne();
 			lock (_data)
