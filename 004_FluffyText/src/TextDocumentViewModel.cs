@@ -98,6 +98,11 @@ namespace Fluffy.Text
 
         private void OnTextControlInitialied(TextEditor textEditor)
         {
+            // Loaded fires again when the editor re-enters the visual tree; it still holds this
+            // document's text, edits included, and its handler.
+            if (textEditor == _textEditor)
+                return;
+
             _textEditor = textEditor;
             // Text is loaded before subscribing, so the initial load raises no CanExecuteChanged.
             _textEditor.Text = _model.Text;
@@ -115,6 +120,9 @@ namespace Fluffy.Text
 
         public override void Close()
         {
+            // The next text document reuses the same editor, so this one's handler leaves it.
+            if (_textEditor != null)
+                _textEditor.TextChanged -= OnTextChanged;
         }
     }
 }

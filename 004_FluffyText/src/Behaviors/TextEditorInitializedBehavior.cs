@@ -12,12 +12,23 @@ namespace Fluffy.Text.Behaviors
     public class TextEditorInitializedBehavior : Behavior<TextEditor>
     {
         public static readonly DependencyProperty CommandProperty =
-            DependencyProperty.Register("Command", typeof(ICommand), typeof(TextEditorInitializedBehavior));
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(TextEditorInitializedBehavior), new PropertyMetadata(OnCommandChanged));
 
         public ICommand Command
         {
             get { return (ICommand)GetValue(CommandProperty); }
             set { SetValue(CommandProperty, value); }
+        }
+
+        /// <summary>
+        /// A document of the same type reuses the loaded editor with a new DataContext, and Loaded
+        /// does not fire then, so the editor is handed to the new Command here.
+        /// </summary>
+        private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var behavior = (TextEditorInitializedBehavior)d;
+            if (behavior.AssociatedObject != null && behavior.AssociatedObject.IsLoaded)
+                behavior.OnInitialized(behavior.AssociatedObject, EventArgs.Empty);
         }
 
         protected override void OnAttached()
