@@ -117,7 +117,11 @@ namespace Fluffy.Torrent
 				using (var engine = new ClientEngine(engineSettings))
 				{
 					engine.ChangeListenEndpoint(new IPEndPoint(IPAddress.Parse("127.0.0.1"), 6969));
-					using (var manager = new TorrentManager(_torrent, dir, new TorrentSettings()))
+					// A magnet link's manager fetches the torrent's metadata from peers and saves it
+					// in dir.
+					using (var manager = _torrent != null
+						? new TorrentManager(_torrent, dir, new TorrentSettings())
+						: new TorrentManager(_magnet, dir, new TorrentSettings(), Path.Combine(dir, string.Format("{0}.torrent", _magnet.Name))))
 					{
 						engine.Register(manager);
 						try

@@ -50,7 +50,7 @@ namespace Fluffy.Torrent
 		}
 
 		/// <summary>
-		/// Equal values are skipped. PriorityTitle is raised because its text comes from Priority.
+		/// Equal values are skipped. PriorityTitle is raised too, because its text comes from Priority.
 		/// </summary>
 		public Priority Priority
 		{
@@ -59,6 +59,7 @@ namespace Fluffy.Torrent
 			{
 				if (_torrent.Priority == value) return;
 				_torrent.Priority = value;
+				OnPropertyChanged("Priority");
 				OnPropertyChanged("PriorityTitle");
 			}
 		}

@@ -97,6 +97,15 @@ namespace MonoTorrent.Client
 			_savePath = savePath;
 		}
 
+		/// <summary>
+		/// A magnet link's metadata comes only from peers, so with none this manager never gets its
+		/// torrent: Progress stays 0 and it never completes.
+		/// </summary>
+		public TorrentManager(MagnetLink magnetLink, string savePath, TorrentSettings settings, string torrentSave)
+		{
+			_savePath = savePath;
+		}
+
 		public ConnectionMonitor Monitor
 		{
 			get { return _monitor; }
@@ -112,12 +121,17 @@ namespace MonoTorrent.Client
 		/// </summary>
 		public double Progress
 		{
-			get { return _torrent.PieceHashes.Length == 0 ? 100 : 100.0 * _matchingPieces / _torrent.PieceHashes.Length; }
+			get
+			{
+				if (_torrent == null)
+					return 0;
+				return _torrent.PieceHashes.Length == 0 ? 100 : 100.0 * _matchingPieces / _torrent.PieceHashes.Length;
+			}
 		}
 
 		public bool Complete
 		{
-			get { return _matchingPieces == _torrent.PieceHashes.Length; }
+			get { return _torrent != null && _matchingPieces == _torrent.PieceHashes.Length; }
 		}
 
 		public void ChangePicker(PiecePicker picker)
@@ -127,7 +141,8 @@ namespace MonoTorrent.Client
 		public void Start()
 		{
 			_state = TorrentState.Downloading;
-			_matchingPieces = Enumerable.Range(0, _torrent.PieceHashes.Length).Count(CheckPiece);
+			if (_torrent != null)
+				_matchingPieces = Enumerable.Range(0, _torrent.PieceHashes.Length).Count(CheckPiece);
 		}
 
 		public void Stop()

@@ -146,7 +146,7 @@ namespace Fluffy.Tests
 			file.Priority = Priority.DoNotDownload;
 
 			Assert.Equal("DoNotDownload", file.PriorityTitle);
-			Assert.Equal(new[] { "PriorityTitle" }, changed);
+			Assert.Equal(new[] { "Priority", "PriorityTitle" }, changed);
 		}
 
 		[Fact]
@@ -177,6 +177,31 @@ namespace Fluffy.Tests
 
 			Assert.True(load.Join(TimeSpan.FromSeconds(5)));
 			Assert.Equal(0, progress.First());
+		}
+
+		[Fact]
+		public void AMagnetLinkLoadsUntilDisposed()
+		{
+			var model = new TorrentDocumentModel(new LinkFile("magnet:?xt=urn:btih:c12fe1c06bba254a9dc9f519b335aa7c1367a88a&dn=Album"));
+			Exception error = null;
+			var load = new Thread(() =>
+			{
+				try
+				{
+					model.Load(_dir);
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+			});
+			load.Start();
+			Thread.Sleep(1500);
+
+			model.Dispose();
+
+			Assert.True(load.Join(TimeSpan.FromSeconds(5)));
+			Assert.Null(error);
 		}
 	}
 }
