@@ -18,9 +18,8 @@ namespace SevenZip
 		// An entry with no stored name, as in a gzip, is named after the archive without its last extension.
 		private readonly string _unnamedEntryName;
 		// A bzip2 file is one compressed stream, which SharpCompress's archives do not open; it is
-		// listed as one unnamed entry, and its size is counted by reading it through once.
+		// listed as one unnamed entry, whose size is counted by reading it through when it is listed.
 		private readonly string _bzip2FileName;
-		private readonly long _bzip2Size;
 
 		public event EventHandler<EventArgs> FileExtractionFinished;
 
@@ -32,7 +31,6 @@ namespace SevenZip
 				if (BZip2Stream.IsBZip2(file))
 				{
 					_bzip2FileName = archiveFullName;
-					_bzip2Size = ExtractBZip2(Stream.Null);
 					return;
 				}
 			}
@@ -48,7 +46,7 @@ namespace SevenZip
 			get
 			{
 				if (_bzip2FileName != null)
-					return new List<ArchiveFileInfo> { new ArchiveFileInfo { FileName = _unnamedEntryName, Size = (ulong)_bzip2Size } };
+					return new List<ArchiveFileInfo> { new ArchiveFileInfo { FileName = _unnamedEntryName, Size = (ulong)ExtractBZip2(Stream.Null) } };
 				return _entries.Select((x, i) => new ArchiveFileInfo
 				{
 					Index = i,
