@@ -118,7 +118,7 @@ namespace Fluffy
 		/// Does nothing when the file is already shown as an archive; otherwise reopens the same
 		/// source with a new container. The torrent and text variants below follow the same rule.
 		/// </summary>
-		public void ReopenAsAchive()
+		public void ReopenAsArchive()
 		{
 			if (_sourceFileContainer is ArchiveDocumentViewModel)
 				return;

@@ -47,7 +47,7 @@ namespace Fluffy
 
 		public ICommand ReopenAsArchiveCommand
 		{
-			get { return new Command(_model.ReopenAsAchive); }
+			get { return new Command(_model.ReopenAsArchive); }
 		}
 
 		public ICommand ReopenAsTorrentCommand

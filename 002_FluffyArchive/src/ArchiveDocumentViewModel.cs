@@ -33,7 +33,7 @@ namespace Fluffy.Archive
         private readonly Command _openCommand;
         private readonly Command _copyCommand;
         private readonly Command _extractCommand;
-        private IArchiveEntity _filesNames;
+        private IArchiveEntity _selectedFolder;
         private long _extractedBytes;
         private long _totalExtractionBytes;
         private IList _selectedItems;
@@ -181,7 +181,7 @@ namespace Fluffy.Archive
             {
                 // Sets the comparer on the shared default view of the current folder's children,
                 // so every binding to that list is sorted the same way.
-                var result = (System.Windows.Data.ListCollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(_filesNames.Children);
+                var result = (System.Windows.Data.ListCollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(_selectedFolder.Children);
                 result.CustomSort = new ArchiveContentNameComparer();
                 return result;
             }
@@ -191,23 +191,23 @@ namespace Fluffy.Archive
         {
             get
             {
-                return _filesNames;
+                return _selectedFolder;
             }
             set
             {
                 // Null is ignored, so the current folder is never cleared.
-                if (ReferenceEquals(_filesNames, value) || value == null)
+                if (ReferenceEquals(_selectedFolder, value) || value == null)
                 {
                     return;
                 }
-                _filesNames = value;
+                _selectedFolder = value;
                 OnPropertyChanged("SelectedFolder");
                 OnPropertyChanged("FilesNames");
 
                 // Selecting and expanding the new folder keeps the tree in step with the file
                 // list.
-                _filesNames.IsSelected = true;
-                _filesNames.IsExpanded = true;
+                _selectedFolder.IsSelected = true;
+                _selectedFolder.IsExpanded = true;
             }
         }
 

@@ -93,10 +93,10 @@ namespace Fluffy.Text
 
         public ICommand TextControlInitialized
         {
-            get { return new Command<TextEditor>(OnTextControlInitialied); }
+            get { return new Command<TextEditor>(OnTextControlInitialized); }
         }
 
-        private void OnTextControlInitialied(TextEditor textEditor)
+        private void OnTextControlInitialized(TextEditor textEditor)
         {
             // Loaded fires again when the editor re-enters the visual tree; it still holds this
             // document's text, edits included, and its handler.

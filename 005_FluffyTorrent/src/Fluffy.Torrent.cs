@@ -17,7 +17,7 @@ namespace Fluffy.Torrent
 	{
 		private const string DefaultExtension = ".torrent";
 
-		#region Implementation of IDocument
+		#region Implementation of IDocumentContainer
 
 		public string Title { get { return "Torrent"; } }
 

@@ -173,8 +173,8 @@ namespace Fluffy.Torrent
 			if (list == null) return;
 			for (var i = 0; i < list.Count; i++)
 			{
-				var torrent = (TorrentFileViewModel)list[i];
-				torrent.Priority = priority;
+				var file = (TorrentFileViewModel)list[i];
+				file.Priority = priority;
 			}
 		}
 

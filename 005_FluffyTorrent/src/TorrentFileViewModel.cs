@@ -14,15 +14,15 @@ namespace Fluffy.Torrent
 	{
 		#region Fields
 
-		private readonly TorrentFile _torrent;
+		private readonly TorrentFile _file;
 
 		#endregion
 
 		#region Constructor
 
-		public TorrentFileViewModel(TorrentFile torrent)
+		public TorrentFileViewModel(TorrentFile file)
 		{
-			_torrent = torrent;
+			_file = file;
 		}
 
 		#endregion
@@ -31,22 +31,22 @@ namespace Fluffy.Torrent
 
 		public ImageSource Icon
 		{
-			get { return UiUtils.GetFileIcon(_torrent.FullPath, false); }
+			get { return UiUtils.GetFileIcon(_file.FullPath, false); }
 		}
 
 		public string Name
 		{
-			get { return System.IO.Path.GetFileName(_torrent.FullPath); }
+			get { return System.IO.Path.GetFileName(_file.FullPath); }
 		}
 
 		public string Path
 		{
-			get { return _torrent.FullPath; }
+			get { return _file.FullPath; }
 		}
 
 		public long Size
 		{
-			get { return _torrent.Length; }
+			get { return _file.Length; }
 		}
 
 		/// <summary>
@@ -54,11 +54,11 @@ namespace Fluffy.Torrent
 		/// </summary>
 		public Priority Priority
 		{
-			get { return _torrent.Priority; }
+			get { return _file.Priority; }
 			set
 			{
-				if (_torrent.Priority == value) return;
-				_torrent.Priority = value;
+				if (_file.Priority == value) return;
+				_file.Priority = value;
 				OnPropertyChanged("Priority");
 				OnPropertyChanged("PriorityTitle");
 			}
@@ -67,7 +67,7 @@ namespace Fluffy.Torrent
 		public string PriorityTitle
 		{
 			// Uses the enum member name, e.g. Priority.DoNotDownload gives "DoNotDownload".
-			get { return Enum.GetName(typeof(Priority), _torrent.Priority); }
+			get { return Enum.GetName(typeof(Priority), _file.Priority); }
 		}
 
 		public string SizeTitle { get { return TitleUtils.GetTitleForSize(Size); } }
